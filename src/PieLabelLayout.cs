@@ -377,9 +377,9 @@ internal class PieLabelLayout
         double r2 = sector.Radius * sector.Radius - dy * dy;
         if (r2 > 0)
         {
-            double x1 = sector.Center.X - Math.Sqrt(r2);
+            double xl = sector.Center.X - Math.Sqrt(r2);
             double x2 = sector.Center.X + Math.Sqrt(r2);
-            x.Add(x1);
+            x.Add(xl);
             x.Add(x2);
         }
 
@@ -390,9 +390,9 @@ internal class PieLabelLayout
             double r1 = ((DonutPointInfo)sector).HoleRadius * ((DonutPointInfo)sector).HoleRadius - dy * dy;
             if (r1 > 0)
             {
-                double x1 = sector.Center.X - Math.Sqrt(r1);
+                double xl = sector.Center.X - Math.Sqrt(r1);
                 double x2 = sector.Center.X + Math.Sqrt(r1);
-                x.Add(x1);
+                x.Add(xl);
                 x.Add(x2);
             }
         }

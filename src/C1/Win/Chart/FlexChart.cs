@@ -809,7 +809,7 @@ namespace C1.Win.Chart
                 var dl = dataSource as System.Collections.IEnumerable;
                 if (dl == null && dataSource is System.ComponentModel.IListSource)
                 {
-                    dl = ((IListSource)dataSource).GetList();
+                    dl = ListBindingHelper.GetList(dataSource, DataMember) as IEnumerable;
                 }
                 if (dl != null)
                 {
