@@ -8,19 +8,10 @@ using Xunit;
 
 public class DataBindingTests
 {
-    public class Sale
-    {
-        public string Month { get; set; }
-        public int Units { get; set; }
-        public float Price { get; set; }
-        public decimal Total { get; set; }
-        public long Id { get; set; }
-    }
-
     [Fact]
     public void XItemsComeFromAListOfObjectsOrDynamicObjects()
     {
-        var data = new List<Sale> { new Sale { Month = "Jan" }, new Sale { Month = "Feb" } };
+        var data = new List<Charts.Sale> { new Charts.Sale { Month = "Jan" }, new Charts.Sale { Month = "Feb" } };
         var chart = new FlexChart { DataSource = data, BindingX = "Month" };
         var series = new Series { Binding = "Units" };
         chart.Series.Add(series);
@@ -54,7 +45,7 @@ public class DataBindingTests
     [Fact]
     public void IntFloatAndDecimalAreWidenedAndTheChartBindingXWins()
     {
-        var data = new List<Sale> { new Sale { Month = "Jan", Units = 2, Price = 1.5f, Total = 3m, Id = 7 } };
+        var data = new List<Charts.Sale> { new Charts.Sale { Month = "Jan", Units = 2, Price = 1.5f, Total = 3m, Id = 7 } };
         var chart = new FlexChart { DataSource = data };
         var series = new Series { BindingX = "Units" };
         chart.Series.Add(series);
