@@ -1,6 +1,21 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using C1.Win.Chart;
+
+/// <summary>A chart that tests can click and hover.</summary>
+internal class TestChart : FlexChart
+{
+    public void Click(PointF p)
+    {
+        OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0));
+    }
+
+    public void Hover(PointF p)
+    {
+        OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, (int)p.X, (int)p.Y, 0));
+    }
+}
 
 /// <summary>Test data and helpers: a chart of monthly sales and costs, drawn into bitmaps.</summary>
 internal static class Charts
@@ -30,9 +45,9 @@ internal static class Charts
     }
 
     /// <summary>A chart of Data() with the series Sales (blue) and Cost (orange).</summary>
-    public static FlexChart Make()
+    public static TestChart Make()
     {
-        var chart = new FlexChart { BindingX = "Month", DataSource = Data() };
+        var chart = new TestChart { BindingX = "Month", DataSource = Data() };
         chart.Series.Add(new Series { Name = "Sales", Binding = "Sales" });
         chart.Series.Add(new Series { Name = "Cost", Binding = "Cost" });
         return chart;
