@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using C1.Win.Chart;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>A chart that tests can click and hover.</summary>
 internal class TestChart : FlexChart
 {
