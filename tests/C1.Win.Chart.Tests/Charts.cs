@@ -8,7 +8,7 @@ using C1.Win.Chart;
 /// <summary>A chart that tests can click and hover.</summary>
 internal class TestChart : FlexChart
 {
-    public void Click(PointF p)
+    public void ClickAt(PointF p)
     {
         OnMouseClick(new MouseEventArgs(MouseButtons.Left, 1, (int)p.X, (int)p.Y, 0));
     }

@@ -43,22 +43,22 @@ public class HitTestTests
         chart.SmoothingMode = ChartSmoothingMode.HighSpeed;
         chart.SelectionMode = ChartSelectionMode.Point;
         Charts.Draw(chart).Dispose();
-        chart.Click(P(chart, 1.2, 3));
+        chart.ClickAt(P(chart, 1.2, 3));
         Assert.Equal(new object[] { "Cost", 1 }, new object[] { chart.SelectedSeries.Name, chart.SelectedIndex });
         using (var bmp = Charts.Draw(chart))
         {
             Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel((int)chart.AxisX.Convert(1.35), (int)P(chart, 0, 3).Y).ToArgb());
             Assert.Equal(Charts.Orange, bmp.GetPixel((int)chart.AxisX.Convert(2.35), (int)P(chart, 0, 3).Y).ToArgb());
         }
-        chart.Click(new PointF(P(chart, 1.2, 8).X, P(chart, 1.2, 8).Y - 3));
+        chart.ClickAt(new PointF(P(chart, 1.2, 8).X, P(chart, 1.2, 8).Y - 3));
         Assert.Null(chart.SelectedSeries);
-        chart.Click(new PointF(P(chart, 1.2, 8).X, P(chart, 1.2, 8).Y - 1));
+        chart.ClickAt(new PointF(P(chart, 1.2, 8).X, P(chart, 1.2, 8).Y - 1));
         data.Add(new Charts.Sale { Month = "May", Sales = 1, Cost = 1 });
         Assert.Equal(new object[] { "Cost", -1 }, new object[] { chart.SelectedSeries.Name, chart.SelectedIndex });
 
         chart.SelectionMode = ChartSelectionMode.Series;
         var legend = chart.Legend._items[0].Center;
-        chart.Click(new PointF((float)legend.X, (float)legend.Y));
+        chart.ClickAt(new PointF((float)legend.X, (float)legend.Y));
         Assert.Equal(new object[] { "Sales", -1 }, new object[] { chart.SelectedSeries.Name, chart.SelectedIndex });
     }
 
@@ -71,10 +71,10 @@ public class HitTestTests
         chart.SeriesVisibilityChanged += (s, e) => changed = e.Series;
         Charts.Draw(chart).Dispose();
         var legend = chart.Legend._items[1].Center;
-        chart.Click(new PointF((float)legend.X, (float)legend.Y));
+        chart.ClickAt(new PointF((float)legend.X, (float)legend.Y));
         Assert.Equal(SeriesVisibility.Legend, chart.Series[1].Visibility);
         Assert.Same(chart.Series[1], changed);
-        chart.Click(new PointF((float)legend.X, (float)legend.Y));
+        chart.ClickAt(new PointF((float)legend.X, (float)legend.Y));
         Assert.Equal(SeriesVisibility.Visible, chart.Series[1].Visibility);
     }
 

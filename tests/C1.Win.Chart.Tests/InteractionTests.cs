@@ -13,7 +13,7 @@ public class InteractionTests
         Charts.Draw(chart).Dispose();
         var r = chart.AxisX._axisSet.AxisRect;
         var y = Enumerable.Range((int)r.Top, (int)r.Height).First(v => chart.AxisX._axis.HitTest(r.Center.X, v) == level);
-        chart.Click(new PointF((float)r.Center.X, y));
+        chart.ClickAt(new PointF((float)r.Center.X, y));
     }
 
     [Fact]

@@ -318,8 +318,8 @@ namespace C1.Win.Chart.Interaction
                     }
                     // Upper and Maximum are set before Lower and Minimum, matching the constructor
                     // and ActivateRange.
-                    UpperValue = Maximum = max;
-                    LowerValue = Minimum = min;
+                    UpperValue = _scrollbar.Maximum = max;
+                    LowerValue = _scrollbar.Minimum = min;
                     _scrollbar.Enabled = enable;
                     _btnLeft.Enabled= enable;
                     _btnRigth.Enabled = enable;
@@ -345,14 +345,14 @@ namespace C1.Win.Chart.Interaction
 
         private void ActivateRange()
         {
-            if (_axis.ActualMin < _axis.ActualMax)
+            if (_axis.DataMin < _axis.DataMax)
             {
                 // Re-enabling only when all three parts are disabled restores the axis range after
                 // a period of invalid or empty data.
                 if ((!_scrollbar.Enabled && !_btnLeft.Enabled && !_btnRigth.Enabled))
                 {
-                    UpperValue = Maximum = _axis.ActualMax;
-                    LowerValue = Minimum = _axis.ActualMin;
+                    UpperValue = _scrollbar.Maximum = _axis.ActualMax;
+                    LowerValue = _scrollbar.Minimum = _axis.ActualMin;
                     _scrollbar.Enabled = true;
                     _btnLeft.Enabled = true;
                     _btnRigth.Enabled = true;
