@@ -84,18 +84,18 @@ public class HitTestTests
         var chart = Charts.Make();
         Charts.Draw(chart).Dispose();
         chart.Hover(P(chart, -0.2, 3));
-        Assert.Equal("Sales\nJan: 10", chart._toolTip.GetToolTip(chart));
+        Assert.Equal("Sales\nJan: 10", chart._tipText);
         chart.Series[1].Tooltip = "{x} costs {value}";
         chart.Hover(P(chart, 1.2, 3));
-        Assert.Equal("Feb costs 8", chart._toolTip.GetToolTip(chart));
+        Assert.Equal("Feb costs 8", chart._tipText);
         var label = P(chart, 2, 0);
         chart.Hover(new PointF(label.X, label.Y + 12));
-        Assert.Equal("Apr", chart._toolTip.GetToolTip(chart));
+        Assert.Equal("Apr", chart._tipText);
         chart.Hover(new PointF(label.X + 30, label.Y + 12));
-        Assert.Equal("", chart._toolTip.GetToolTip(chart));
+        Assert.Null(chart._tipText);
         chart.AllowTooltips = false;
         chart.Hover(P(chart, -0.2, 3));
-        Assert.Equal("", chart._toolTip.GetToolTip(chart));
+        Assert.Null(chart._tipText);
     }
 
     private class Engine : ICustomRenderEngine

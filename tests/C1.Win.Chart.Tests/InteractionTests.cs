@@ -54,7 +54,7 @@ public class InteractionTests
             Assert.Equal(chart.ForeColor.ToArgb(), bmp.GetPixel(p.X, p.Y + 30).ToArgb());
             Assert.Equal(chart.ForeColor.ToArgb(), bmp.GetPixel(p.X + 30, p.Y).ToArgb());
         }
-        Assert.Equal("", chart._toolTip.GetToolTip(chart));
+        Assert.Null(chart._tipText);
         marker.Visible = false;
         using (var bmp = Charts.Draw(chart))
             Assert.Equal(chart.BackColor.ToArgb(), bmp.GetPixel(p.X, p.Y + 30).ToArgb());
@@ -74,9 +74,9 @@ public class InteractionTests
         selector.LowerValue = 0.5;
         Assert.True(changed > 0);
         chart.Hover(chart.DataToPoint(new PointF(-0.2f, 3)));
-        Assert.Equal("", chart._toolTip.GetToolTip(chart));
+        Assert.Null(chart._tipText);
         chart.Controls.Remove(selector);
         chart.Hover(chart.DataToPoint(new PointF(-0.2f, 3)));
-        Assert.Equal("Sales\nJan: 10", chart._toolTip.GetToolTip(chart));
+        Assert.Equal("Sales\nJan: 10", chart._tipText);
     }
 }

@@ -61,7 +61,7 @@ public class PieTests
         Assert.Equal("Feb", hit.X);
         Assert.InRange(hit.Distance, 0.1 * pie._renderBase.PlotRect.Height - 1, 0.1 * pie._renderBase.PlotRect.Height + 1);
         pie.Hover(At(pie, 70, 0.5));
-        Assert.Equal("Feb: 20", pie._toolTip.GetToolTip(pie));
+        Assert.Equal("Feb: 20", pie._tipText);
         pie.InnerRadius = 0.5;
         using (var bmp = Charts.Draw(pie))
         {

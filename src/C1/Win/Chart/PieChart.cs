@@ -200,7 +200,7 @@ namespace C1.Win.Chart
             var position = pie.DataLabel.Position;
             var spacing = position == PieLabelPosition.Outside || position == PieLabelPosition.Auto ? layout.MeasureLabelSpacing((IRenderEngine2)re, rect) : 0;
             var cell = rect.Width / multi.NGroups;
-            var radius = Math.Max(0, (Math.Min(cell, rect.Height) - spacing) / 2);
+            var radius = Math.Max(0, Math.Min(cell, rect.Height) / 2 - spacing);
             _ctx._outerRadius = radius;
             for (int g = 0; g < multi.NGroups; g++)
             {
