@@ -20,9 +20,14 @@ namespace C1.Chart
                 if (obj == null)
                     return null;
                 var dict = obj as IDictionary;
+                if (dict != null)
+                {
+                    obj = dict[name];
+                    continue;
+                }
                 var pd = TypeDescriptor.GetProperties(obj).Find(name, false);
                 var dyn = obj as IDynamicMetaObjectProvider;
-                obj = dict != null ? dict[name] : pd != null ? pd.GetValue(obj) : dyn != null ? GetObject(obj, name, dyn) : null;
+                obj = pd != null ? pd.GetValue(obj) : dyn != null ? GetObject(obj, name, dyn) : null;
             }
             return obj;
         }

@@ -140,10 +140,12 @@ namespace C1.Win.Chart
             var sums = new Dictionary<Tuple<Axis, double>, double[]>();
             Func<SeriesData, int, double[]> sum = (d, i) =>
             {
+                if (stacking == Stacking.None)
+                    return new double[3];
                 var key = Tuple.Create(d.AY, d.X[i]);
                 if (!sums.ContainsKey(key))
                     sums[key] = new double[3];
-                return stacking == Stacking.None ? new double[3] : sums[key];
+                return sums[key];
             };
             foreach (var d in data)
                 for (int i = 0; i < d.V.Length; i++)
@@ -244,13 +246,13 @@ namespace C1.Win.Chart
             }
             if (ic.DataLabel.Position == LabelPosition.None || host.IsAnimationRunning)
                 return;
+            var plot = new _Rect(PlotRect.Left - 1, PlotRect.Top - 1, PlotRect.Width + 2, PlotRect.Height + 2);
             for (int k = 0; k < data.Count; k++)
             {
-                var clip = new _Rect(PlotRect.Left - 1, PlotRect.Top - 1, PlotRect.Width + 2, PlotRect.Height + 2);
                 for (int i = 0; i < data[k].V.Length; i++)
                 {
                     var r = Bounds(bounds[k], i, false);
-                    if (_Rect.Intersect(r, clip) == r && !double.IsNaN(r.Left))
+                    if (_Rect.Intersect(r, plot) == r && !double.IsNaN(r.Left))
                         RenderLabel(re, data[k], i, r, rotated ? new _Point(bounds[k][4 * i + 2], r.Center.Y) : new _Point(r.Center.X, bounds[k][4 * i + 3]));
                 }
             }

@@ -192,19 +192,19 @@ namespace C1.Win.Chart
             var gdi = re as GdiRenderEngine;
             if (gdi != null)
                 gdi._grfx.SmoothingMode = _chart.SmoothingMode == ChartSmoothingMode.HighSpeed ? System.Drawing.Drawing2D.SmoothingMode.None : System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            var count = multi.GetValues(0).Length;
-            var rect = RenderLegend(_chart, re, x, y, w, h, Enumerable.Range(0, count).Select(i => Convert.ToString(pie.GetName(i))).ToArray());
+            var groups = Enumerable.Range(0, multi.NGroups).Select(multi.GetValues).ToList();
+            var rect = RenderLegend(_chart, re, x, y, w, h, Enumerable.Range(0, groups[0].Length).Select(i => Convert.ToString(pie.GetName(i))).ToArray());
             PlotRect = rect;
             _ctx = new PieRenderContext { _layoutArea = rect, _connectedArea = rect };
             var layout = new PieLabelLayout(_chart, _ctx);
             var position = pie.DataLabel.Position;
             var spacing = position == PieLabelPosition.Outside || position == PieLabelPosition.Auto ? layout.MeasureLabelSpacing((IRenderEngine2)re, rect) : 0;
-            var cell = rect.Width / multi.NGroups;
+            var cell = rect.Width / groups.Count;
             var radius = Math.Max(0, Math.Min(cell, rect.Height) / 2 - spacing);
             _ctx._outerRadius = radius;
-            for (int g = 0; g < multi.NGroups; g++)
+            for (int g = 0; g < groups.Count; g++)
             {
-                var values = multi.GetValues(g);
+                var values = groups[g];
                 var total = values.Where(DataUtils.IsValid).Sum(v => Math.Abs(v));
                 var center = new _Point(rect.Left + cell * (g + 0.5), rect.Top + rect.Height / 2);
                 _ctx._center = g == 0 ? center : _ctx._center;
@@ -243,7 +243,7 @@ namespace C1.Win.Chart
         {
             var legend = ((ILegend)_chart.Legend).HitTest((int)p.X, (int)p.Y);
             var hti = new HitTestInfo(_chart, p, legend >= 0 ? ChartElement.Legend : PlotRect.Contains(p.X, p.Y) ? ChartElement.PlotArea : ChartElement.None);
-            var best = _ctx._hitRects.Where(r => r != null).OrderBy(r => r.Distance(p)).FirstOrDefault();
+            var best = _ctx._hitRects.Where(r => r != null).Select(r => new { Tag = (int)r.Tag, Distance = r.Distance(p) }).OrderBy(r => r.Distance).FirstOrDefault();
             if (legend >= 0)
             {
                 hti.SetData(null, legend);
@@ -251,9 +251,9 @@ namespace C1.Win.Chart
             }
             else if (best != null)
             {
-                hti.SetData(null, (int)best.Tag);
-                hti.Distance = best.Distance(p);
-                hti.ChartElement = hti.Distance == 0 ? ChartElement.SeriesSymbol : hti.ChartElement;
+                hti.SetData(null, best.Tag);
+                hti.Distance = best.Distance;
+                hti.ChartElement = best.Distance == 0 ? ChartElement.SeriesSymbol : hti.ChartElement;
             }
             return hti;
         }
