@@ -253,7 +253,9 @@ internal class PieLabelLayout
                 var items = groupItems[i];
                 //sort by sweep
                 items = items.OrderByDescending(x => Math.Abs(((PiePointInfo)x.Sector).Sweep)).ToList();
-                // items[0] is the largest sector after sorting. An empty group would throw here.
+                // items[0] is the largest sector after sorting; a pie with no slices gets no labels.
+                if (items.Count == 0)
+                    continue;
                 PiePointInfo sector0 = (PiePointInfo)items[0].Sector;
                 double rmax = sector0.Radius + 30;
                 var rlayout = new LabelGroupArranger(sector0.Radius);

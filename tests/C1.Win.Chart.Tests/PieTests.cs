@@ -99,6 +99,34 @@ public class PieTests
         }
     }
 
+    /// <summary>An engine that records the angles of rotated text.</summary>
+    private class AngleEngine : GdiRenderEngine, IRenderEngine2
+    {
+        public List<double> Angles = new List<double>();
+
+        void IRenderEngine2.DrawStringRotated(string s, double cx, double cy, double angle, bool border)
+        {
+            Angles.Add(Math.Round(MathUtils.ClampAngle(angle)));
+        }
+    }
+
+    [Fact]
+    public void RadialLabelsRunAlongTheirSlices()
+    {
+        var pie = Make();
+        pie.DataLabel.Position = PieLabelPosition.Radial;
+        pie.DataLabel.Content = "{name}";
+        var engine = new AngleEngine();
+        using (var bmp = new Bitmap(400, 300))
+        using (var g = Graphics.FromImage(bmp))
+        {
+            engine.Attach(g);
+            pie._renderBase.RenderChart(pie, engine, 400, 300);
+        }
+        // The slices' middles are at -50, 70 and 210 degrees clockwise; the last reads left to right.
+        Assert.Equal(new double[] { -50, 70, 30 }, engine.Angles);
+    }
+
     [Fact]
     public void LabelsThatDoNotFitAreHiddenOrTrimmed()
     {
@@ -136,5 +164,8 @@ public class PieTests
             Func<int, int, int> dark = (x0, x1) => Enumerable.Range(x0, x1 - x0).Sum(x => Enumerable.Range(r.Top, r.Height).Count(y => bmp.GetPixel(x, y).GetBrightness() < 0.3));
             Assert.True(dark(r.Left, r.Left + r.Width / 2) > 20 && dark(r.Left + r.Width / 2, r.Right) > 20);
         }
+        pie.Binding = "Sales,Units";
+        using (var bmp = Charts.Draw(pie, 600, 300))
+            Assert.Equal(0, pie.Hidden);
     }
 }

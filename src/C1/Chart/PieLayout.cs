@@ -113,16 +113,16 @@ namespace C1.Chart
     {
         /// <summary>
         /// Draws text aligned at pos (0 left or top, 1 centre, 2 right or bottom), turned by angle
-        /// degrees around center, with a border when borderStyle is given.
+        /// degrees counter-clockwise around center, with a border when borderStyle is given.
         /// </summary>
         public static void RenderRotatedText(IRenderEngine2 re, string text, _Point pos, int xAlign, int yAlign, _Point center, double angle, _Style style, _Style borderStyle)
         {
             var size = re.MeasureString(text);
-            double a = angle * Math.PI / 180;
+            double a = -angle * Math.PI / 180;
             double dx = pos.X + (1 - xAlign) * size.Width / 2 - center.X, dy = pos.Y + (1 - yAlign) * size.Height / 2 - center.Y;
             if (borderStyle != null)
                 re.SetStroke(borderStyle.Stroke);
-            re.DrawStringRotated(text, center.X + dx * Math.Cos(a) - dy * Math.Sin(a), center.Y + dx * Math.Sin(a) + dy * Math.Cos(a), angle, borderStyle != null);
+            re.DrawStringRotated(text, center.X + dx * Math.Cos(a) - dy * Math.Sin(a), center.Y + dx * Math.Sin(a) + dy * Math.Cos(a), -angle, borderStyle != null);
             re.SetStroke(style.Stroke);
         }
 
