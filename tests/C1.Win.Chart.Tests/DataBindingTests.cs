@@ -59,4 +59,23 @@ public class DataBindingTests
         chart.BindingX = "Month";
         Assert.Equal("Jan", ((IChart)chart).GetXItems().Single());
     }
+
+    [Fact]
+    public void LongXValuesStandAtTheirLabelsAndASeriesListIgnoresTheDataMember()
+    {
+        var set = new DataSet();
+        var table = set.Tables.Add("Sales");
+        table.Columns.Add("Year", typeof(long));
+        table.Columns.Add("Sales", typeof(double));
+        for (int i = 0; i < 3; i++)
+            table.Rows.Add(2019L + i, 10.0);
+        var chart = new FlexChart { DataSource = set, DataMember = "Sales", BindingX = "Year" };
+        chart.Series.Add(new Series { Binding = "Sales" });
+        chart.Series.Add(new Series { Binding = "Cost", DataSource = Charts.Data() });
+        using (var bmp = Charts.Draw(chart))
+        {
+            Assert.Equal(Charts.Blue, bmp.At(chart, -0.2, 9));
+            Assert.Equal(Charts.Orange, bmp.At(chart, 0.2, 3));
+        }
+    }
 }

@@ -70,8 +70,12 @@ public class LiveDataTests
         redraws = 0;
         data.Add(new LiveSale { Month = "Mar", Sales = 5 });
         Assert.Equal(1, redraws);
-        data[0].Sales = 2;
+        data[2].Sales = 4;
         Assert.True(redraws > 1);
+        data.RemoveAt(2);
+        redraws = 0;
+        data[0].Sales = 2;
+        Assert.True(redraws > 0);
         using (var bmp = Charts.Draw(chart))
             Assert.Equal(chart.BackColor.ToArgb(), bmp.At(chart, -0.2, 3));
         chart.BeginUpdate();

@@ -39,7 +39,11 @@ public class OptionsTests
         var chart = Charts.Make();
         chart.Rotated = true;
         using (var bmp = Charts.Draw(chart))
-            Assert.Equal(Charts.Blue, bmp.GetPixel((int)chart.AxisY.Convert(7), (int)chart.AxisX.Convert(-0.2)).ToArgb());
+        {
+            Assert.Equal(Charts.Blue, bmp.At(chart, -0.2, 9.8));
+            Assert.Equal(chart.BackColor.ToArgb(), bmp.At(chart, -0.2, 10.2));
+        }
+        Assert.Equal(new PointF(1, 10), chart.PointToData(chart.DataToPoint(new PointF(1, 10))));
         chart.ChartType = ChartType.Bar;
         using (var bmp = Charts.Draw(chart))
             Assert.Equal(Charts.Blue, bmp.At(chart, -0.2, 7));

@@ -113,8 +113,8 @@ namespace C1.Win.Chart
         }
 
         /// <summary>
-        /// Reads the plotted series, stacks their values, places the columns of each x slot and
-        /// sets the data range of every axis.
+        /// Reads the plotted series (at their index when the x items are names), stacks their
+        /// values, places the columns of each x slot and sets the data range of every axis.
         /// </summary>
         private List<SeriesData> Prepare(SeriesCollection all, List<Axis> axes, double cluster)
         {
@@ -128,7 +128,7 @@ namespace C1.Win.Chart
                 data.Add(new SeriesData
                 {
                     S = s, Index = k, V = v, AX = s.AxisX ?? _chart.AxisX, AY = s.AxisY ?? _chart.AxisY,
-                    X = s.GetValues(1) ?? Enumerable.Range(0, v.Length).Select(i => (double)i).ToArray()
+                    X = (_cats == null ? s.GetValues(1) : null) ?? Enumerable.Range(0, v.Length).Select(i => (double)i).ToArray()
                 });
             }
             foreach (var a in axes)

@@ -223,7 +223,7 @@ namespace C1.Win.Chart
             {
                 var il = _dataSource as IList;
                 // Per-item handlers are attached only when the first item implements
-                // INotifyPropertyChanged, and an empty list gets none.
+                // INotifyPropertyChanged; DataSource_CollectionChanged hooks items added later.
                 if (il.Count > 0 && il[0] is INotifyPropertyChanged)
                 {
                     if (bind)
@@ -579,7 +579,9 @@ namespace C1.Win.Chart
         public PointF PointToData(PointF pt)
         {
             // Only the main axes are used, so points of series with their own axes are converted
-            // on the wrong scale.
+            // on the wrong scale. On a rotated chart the x-axis is vertical.
+            if (((IChart)this).IsRotated())
+                pt = new PointF(pt.Y, pt.X);
             return new PointF((float)AxisX.ConvertBack(pt.X), (float)AxisY.ConvertBack(pt.Y));
         }
 
@@ -590,7 +592,8 @@ namespace C1.Win.Chart
         /// <returns>Point in view coordinates.</returns>
         public PointF DataToPoint(PointF pt)
         {
-            return new PointF((float)AxisX.Convert(pt.X), (float)AxisY.Convert(pt.Y));
+            var p = new PointF((float)AxisX.Convert(pt.X), (float)AxisY.Convert(pt.Y));
+            return ((IChart)this).IsRotated() ? new PointF(p.Y, p.X) : p;
         }
 
         /// <summary>Get chart data range.</summary>
@@ -1274,6 +1277,10 @@ namespace C1.Win.Chart
 
         private void DataSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            foreach (var item in (e.OldItems ?? new object[0]).OfType<INotifyPropertyChanged>())
+                item.PropertyChanged -= Item_PropertyChanged;
+            foreach (var item in (e.NewItems ?? new object[0]).OfType<INotifyPropertyChanged>())
+                item.PropertyChanged += Item_PropertyChanged;
             UnselectDataPoints();
             Redraw();
         }

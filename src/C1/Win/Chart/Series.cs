@@ -148,7 +148,7 @@ namespace C1.Win.Chart
 
         /// <summary>
         /// Reads the y values (dim 0; NaN where an item has no number) or the x values (dim 1; null
-        /// unless every item has a number) from the data source, or the chart's, with its DataMember.
+        /// unless every item has a number) from the data source, or the chart's with its DataMember.
         /// </summary>
         internal double[] GetValues(int dim)
         {
@@ -157,7 +157,7 @@ namespace C1.Win.Chart
             var binding = dim == 0 ? _binding : _bindingX;
             if (string.IsNullOrEmpty(binding) && chart != null)
                 binding = dim == 0 ? chart.Binding : chart.BindingX;
-            var list = ds == null || string.IsNullOrEmpty(binding) ? null : ListBindingHelper.GetList(ds, chart == null ? "" : chart.DataMember) as IEnumerable;
+            var list = ds == null || string.IsNullOrEmpty(binding) ? null : ListBindingHelper.GetList(ds, chart == null || ds != chart.DataSource ? "" : chart.DataMember) as IEnumerable;
             if (list == null)
                 return dim == 0 ? new double[0] : null;
             var values = list.Cast<object>().Select(o => DataUtils.GetValue(o, binding)).ToList();
