@@ -54,7 +54,7 @@ public class HitTestTests
         Assert.Null(chart.SelectedSeries);
         chart.ClickAt(new PointF(P(chart, 1.2, 8).X, P(chart, 1.2, 8).Y - 1));
         data.Add(new Charts.Sale { Month = "May", Sales = 1, Cost = 1 });
-        Assert.Equal(new object[] { "Cost", -1 }, new object[] { chart.SelectedSeries.Name, chart.SelectedIndex });
+        Assert.Equal(new object[] { null, -1 }, new object[] { chart.SelectedSeries, chart.SelectedIndex });
 
         chart.SelectionMode = ChartSelectionMode.Series;
         var legend = chart.Legend._items[0].Center;

@@ -64,14 +64,21 @@ public class InteractionTests
     public void RangeSelectorFollowsTheXDataAndStopsTooltips()
     {
         var chart = Charts.Make();
+        chart.Size = new Size(400, 300);
         var selector = new RangeSelector(chart);
         var changed = 0;
         selector.ValueChanged += (s, e) => changed++;
         Charts.Draw(chart).Dispose();
         Assert.Same(chart, selector.Parent);
-        Assert.Equal(Rectangle.Truncate(chart.PlotRect), selector.Bounds);
         Assert.Equal(new[] { -0.5, 2.5, -0.5, 2.5 }, new[] { selector.Minimum, selector.Maximum, selector.LowerValue, selector.UpperValue });
         selector.LowerValue = 0.5;
+        using (var bmp = new Bitmap(selector.Width, selector.Height))
+        {
+            selector.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+            var x = (int)chart.DataToPoint(new PointF(0.5f, 0)).X - selector.Left;
+            Assert.Equal(Color.LightGray.ToArgb(), bmp.GetPixel(x - 2, 5).ToArgb());
+            Assert.NotEqual(Color.LightGray.ToArgb(), bmp.GetPixel(x + 2, 5).ToArgb());
+        }
         Assert.True(changed > 0);
         chart.Hover(chart.DataToPoint(new PointF(-0.2f, 3)));
         Assert.Null(chart._tipText);

@@ -91,14 +91,17 @@ public class OptionsTests
     public void PlotAreasSplitThePlotIntoRows()
     {
         var chart = Charts.Make();
+        Charts.Draw(chart).Dispose();
+        var left = chart.PlotRect.Left;
         chart.PlotAreas.Add(new PlotArea { Name = "top", Row = 0 });
         chart.PlotAreas.Add(new PlotArea { Name = "bottom", Row = 1 });
         chart.AxisY.PlotAreaName = "top";
-        var axis = new Axis { AxisType = AxisType.Y, Position = Position.Left, PlotAreaName = "bottom" };
+        var axis = new Axis { AxisType = AxisType.Y, Position = Position.Left, PlotAreaName = "bottom", Max = 20, MajorTickMarks = TickMark.None };
         chart.Series[1].AxisY = axis;
         using (var bmp = Charts.Draw(chart))
         {
             var r = chart.PlotRect;
+            Assert.Equal(left, r.Left);
             Assert.Equal(r.Top + r.Height / 2, chart.AxisY.Convert(0), 3);
             Assert.Equal(r.Bottom, axis.Convert(0), 3);
             Assert.Equal(Charts.Orange, bmp.GetPixel((int)chart.AxisX.Convert(0.2), (int)axis.Convert(3)).ToArgb());

@@ -59,6 +59,8 @@ public class ScrollbarTests
             chart.Dock = DockStyle.Fill;
             form.Controls.Add(chart);
             form.Show();
+            chart.Refresh();
+            var height = chart.PlotRect.Height;
             Assert.Throws<ArgumentNullException>(() => new AxisScrollbar(null));
             Assert.Throws<ArgumentNullException>(() => new AxisScrollbar(new Axis()));
             var bar = new AxisScrollbar(chart.AxisX);
@@ -80,6 +82,8 @@ public class ScrollbarTests
             bar.Remove();
             Assert.True(double.IsNaN(chart.AxisX.Min) && double.IsNaN(chart.AxisX.Max));
             Assert.Null(bar.Parent);
+            chart.Refresh();
+            Assert.Equal(height, chart.PlotRect.Height);
         }
     }
 

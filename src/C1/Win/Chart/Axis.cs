@@ -322,7 +322,7 @@ namespace C1.Win.Chart
             var sb = a._axisScrollbar;
             _thickness = (a.MajorTickMarks == TickMark.Outside ? Tick : 0) + Gap + _labelExtent
                 + Enumerable.Range(0, _groups.Count).Sum(i => BandThickness(i))
-                + (sb != null && sb.Visible ? (_horizontal ? sb.Height : sb.Width) + 2 * sb.Margin.All : 0);
+                + (sb != null && sb.Visible && sb.Parent != null ? (_horizontal ? sb.Height : sb.Width) + 2 * sb.Margin.All : 0);
         }
 
         /// <summary>Draws the grid lines across the plot at the labels.</summary>

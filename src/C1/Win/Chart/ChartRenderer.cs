@@ -60,9 +60,15 @@ namespace C1.Win.Chart
             var axes = ic.GetAxes().OfType<Axis>().Distinct().ToList();
             var data = Prepare(all, axes, Convert.ToDouble(ic.GetOption("ClusterSize")) / 100);
 
-            // scale and measure the axes, then stack them outward on their sides
+            // scale and measure the axes, then stack them outward on their sides; axes of different
+            // plot-area rows share the offset, and an axis of no row stacks past all of its side
             var list = ListBindingHelper.GetList(_chart.DataSource, _chart.DataMember) as IEnumerable;
-            var used = new double[5];
+            var areas = ic.GetPlotAreas();
+            Func<Axis, IPlotArea> area = a => a._axis._horizontal || string.IsNullOrEmpty(a.PlotAreaName) ? null : areas.FirstOrDefault(p => p.Name == a.PlotAreaName);
+            var placed = new List<Tuple<Position, IPlotArea, double>>();
+            Func<Position, IPlotArea, double> used = (side, pa) => placed
+                .Where(p => p.Item1 == side && (pa == null || p.Item2 == null || p.Item2.Row == pa.Row))
+                .Select(p => p.Item3).DefaultIfEmpty(0).Max();
             foreach (var a in axes)
             {
                 double lo = a.DataMin, hi = a.DataMax;
@@ -79,24 +85,25 @@ namespace C1.Win.Chart
                 core._horizontal = (a.AxisType == AxisType.X) != rotated;
                 core._side = rotated ? new[] { Position.None, Position.Bottom, Position.Right, Position.Top, Position.Left }[(int)a.Position] : a.Position;
                 core.Measure(re, _chart.Font, a.AxisType == AxisType.X ? _cats : null, list);
-                core._offset = used[(int)core._side];
-                used[(int)core._side] += core._side == Position.None ? 0 : core._thickness;
+                var pa = area(a);
+                core._offset = used(core._side, pa);
+                if (core._side != Position.None)
+                    placed.Add(Tuple.Create(core._side, pa, core._offset + core._thickness));
             }
 
             var m = ic.GetPlotMargin();
-            double ml = double.IsNaN(m.Left) ? used[1] : m.Left, mt = double.IsNaN(m.Top) ? used[2] : m.Top;
-            double mr = double.IsNaN(m.Right) ? used[3] : m.Right, mb = double.IsNaN(m.Bottom) ? used[4] : m.Bottom;
+            double ml = double.IsNaN(m.Left) ? used(Position.Left, null) : m.Left, mt = double.IsNaN(m.Top) ? used(Position.Top, null) : m.Top;
+            double mr = double.IsNaN(m.Right) ? used(Position.Right, null) : m.Right, mb = double.IsNaN(m.Bottom) ? used(Position.Bottom, null) : m.Bottom;
             var plot = new _Rect(rect.Left + ml, rect.Top + mt, Math.Max(0, rect.Width - ml - mr), Math.Max(0, rect.Height - mt - mb));
             PlotRect = plot;
 
             // a vertical axis whose PlotAreaName names a plot area spans that area's row
-            var areas = ic.GetPlotAreas();
             var rows = areas.Count == 0 ? 1 : areas.Max(p => p.Row) + 1;
             foreach (var a in axes)
             {
                 var core = a._axis;
-                var pa = string.IsNullOrEmpty(a.PlotAreaName) ? null : areas.FirstOrDefault(p => p.Name == a.PlotAreaName);
-                var ext = !core._horizontal && pa != null ? new _Rect(plot.Left, plot.Top + pa.Row * plot.Height / rows, plot.Width, plot.Height / rows) : plot;
+                var pa = area(a);
+                var ext = pa != null ? new _Rect(plot.Left, plot.Top + pa.Row * plot.Height / rows, plot.Width, plot.Height / rows) : plot;
                 a._pix0 = core._horizontal ? ext.Left : ext.Bottom;
                 a._pix1 = core._horizontal ? ext.Right : ext.Top;
                 core._extent = ext;

@@ -143,7 +143,11 @@ namespace C1.Win.Chart
         internal void Unselect()
         {
             if (_chart != null && _chart.SelectedSeries == this)
+            {
                 _chart.SelectedIndex = -1;
+                if (_chart.SelectionMode == ChartSelectionMode.Point)
+                    _chart.SelectedSeries = null;
+            }
         }
 
         /// <summary>

@@ -29,7 +29,8 @@ namespace C1.Win.Chart.Interaction
         private void OnChartRendered(object sender, EventArgs e)
         {
             var r = _chart.PlotRect;
-            Bounds = new Rectangle((int)r.Left, (int)r.Top, (int)r.Width, (int)r.Height);
+            // the values map inside the thumbs, so the thumbs stand just past the plot's edges
+            Bounds = new Rectangle((int)r.Left - Thumb, (int)r.Top, (int)r.Width + 2 * Thumb, (int)r.Height);
             double min = _chart.AxisX.DataMin, max = _chart.AxisX.DataMax;
             if (DataUtils.IsValid(min) && DataUtils.IsValid(max) && (min != Minimum || max != Maximum))
             {
