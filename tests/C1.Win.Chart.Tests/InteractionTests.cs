@@ -38,6 +38,10 @@ public class InteractionTests
         chart.AxisX.GroupVisibilityLevel = 0;
         ClickBand(chart, 1);
         Assert.Equal(0, chart.AxisX.GroupVisibilityLevel);
+        chart.AxisX.GroupVisibilityLevel = 1;
+        chart.Series[0].AxisX = chart.AxisX;
+        ClickBand(chart, 1);
+        Assert.Equal(2, chart.AxisX.GroupVisibilityLevel);
     }
 
     [Fact]

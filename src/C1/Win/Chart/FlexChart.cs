@@ -1178,14 +1178,13 @@ namespace C1.Win.Chart
                 }
             }
 
-            // Every series axis is listed here, including repeats, unlike IChart.GetAxes, which
-            // skips duplicates.
+            // Every axis is listed once, so that a click toggles a shared axis only once.
             var axes = new List<IAxis> { AxisX, AxisY };
             foreach (var s in Series)
             {
-                if (s.AxisX != null)
+                if (s.AxisX != null && !axes.Contains(s.AxisX))
                     axes.Add(s.AxisX);
-                if (s.AxisY != null)
+                if (s.AxisY != null && !axes.Contains(s.AxisY))
                     axes.Add(s.AxisY);
             }
             var changed = false;
