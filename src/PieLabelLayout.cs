@@ -266,8 +266,10 @@ internal class PieLabelLayout
             return;
         }
 
-        //sort by sweep
-        infos = infos.OrderByDescending(x => Math.Abs(((PiePointInfo)x.Sector).Sweep)).ToList();
+        //sort by sweep, in the caller's list, so that larger sectors win when overlaps are handled
+        var sorted = infos.OrderByDescending(x => Math.Abs(((PiePointInfo)x.Sector).Sweep)).ToList();
+        infos.Clear();
+        infos.AddRange(sorted);
         var rayout = new LabelGroupArranger(_layout._outerRadius);
         rayout.LayoutObjects(re, infos, _layout._layoutArea, maxTries);
     }
