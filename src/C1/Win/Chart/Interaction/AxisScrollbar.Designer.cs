@@ -27,7 +27,7 @@ namespace C1.Win.Chart.Interaction
         private void InitializeComponent()
         {
             this._btnLeft = new System.Windows.Forms.Button();
-            this._btnRigth = new System.Windows.Forms.Button();
+            this._btnRight = new System.Windows.Forms.Button();
             this._scrollbar = new C1RangeSlider();
             this.SuspendLayout();
             // 
@@ -43,7 +43,7 @@ namespace C1.Win.Chart.Interaction
             this._btnLeft.Name = "btnScrollLeft";
             this._btnLeft.Size = new System.Drawing.Size(20, 20);
             this._btnLeft.TabIndex = 0;
-            this._btnLeft.Text = '3'.ToString();
+            this._btnLeft.Text = "3";
             this._btnLeft.Font = new Font("Webdings", 12);
             this._btnLeft.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this._btnLeft.UseVisualStyleBackColor = false;
@@ -52,22 +52,22 @@ namespace C1.Win.Chart.Interaction
             // 
             // btnScrollRight
             // 
-            this._btnRigth.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this._btnRigth.FlatAppearance.BorderColor = System.Drawing.Color.Gray;
-            this._btnRigth.BackColor = System.Drawing.Color.Transparent;
-            this._btnRigth.Dock = System.Windows.Forms.DockStyle.Right;
-            this._btnRigth.Location = new System.Drawing.Point(504, 0);
-            this._btnRigth.Margin = new System.Windows.Forms.Padding(0);
-            this._btnRigth.Padding = new System.Windows.Forms.Padding(0);
-            this._btnRigth.Name = "btnScrollRight";
-            this._btnRigth.Size = new System.Drawing.Size(20, 20);
-            this._btnRigth.TabIndex = 1;
-            this._btnRigth.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this._btnRigth.Text = '4'.ToString();
-            this._btnRigth.Font = new Font("Webdings", 12);
-            this._btnRigth.UseVisualStyleBackColor = false;
-            this._btnRigth.UseCompatibleTextRendering = true;
-            this._btnRigth.Click += this.OnBtnRigthClick;
+            this._btnRight.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this._btnRight.FlatAppearance.BorderColor = System.Drawing.Color.Gray;
+            this._btnRight.BackColor = System.Drawing.Color.Transparent;
+            this._btnRight.Dock = System.Windows.Forms.DockStyle.Right;
+            this._btnRight.Location = new System.Drawing.Point(504, 0);
+            this._btnRight.Margin = new System.Windows.Forms.Padding(0);
+            this._btnRight.Padding = new System.Windows.Forms.Padding(0);
+            this._btnRight.Name = "btnScrollRight";
+            this._btnRight.Size = new System.Drawing.Size(20, 20);
+            this._btnRight.TabIndex = 1;
+            this._btnRight.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this._btnRight.Text = "4";
+            this._btnRight.Font = new Font("Webdings", 12);
+            this._btnRight.UseVisualStyleBackColor = false;
+            this._btnRight.UseCompatibleTextRendering = true;
+            this._btnRight.Click += this.OnBtnRightClick;
             // 
             // rangeSlider
             // 
@@ -96,7 +96,7 @@ namespace C1.Win.Chart.Interaction
             this._scrollbar.IsDirectionReversed = false;
             this.BackColor = System.Drawing.SystemColors.Control;
             this.Controls.Add(this._scrollbar);
-            this.Controls.Add(this._btnRigth);
+            this.Controls.Add(this._btnRight);
             this.Controls.Add(this._btnLeft);
             this.Name = "AxisScrollbar";
             this.Size = new System.Drawing.Size(524, 73);
@@ -106,6 +106,6 @@ namespace C1.Win.Chart.Interaction
         #endregion
         private C1RangeSlider _scrollbar;
         private System.Windows.Forms.Button _btnLeft;
-        private System.Windows.Forms.Button _btnRigth;
+        private System.Windows.Forms.Button _btnRight;
     }
 }

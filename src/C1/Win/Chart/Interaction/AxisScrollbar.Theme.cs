@@ -15,12 +15,12 @@ namespace C1.Win.Chart.Interaction
             {
                 var adapter = new ThemeApplier(theme);
                 adapter.ApplyThemeToObject(_btnLeft);
-                adapter.ApplyThemeToObject(_btnRigth);
+                adapter.ApplyThemeToObject(_btnRight);
             }
             else
             {
                 ApplyDefaultTheme(_btnLeft);
-                ApplyDefaultTheme(_btnRigth);
+                ApplyDefaultTheme(_btnRight);
             }
             // The slider handles the theme itself, including null.
             _scrollbar.ThemeChanged(theme);

@@ -139,7 +139,7 @@ namespace C1.Win.Chart.Interaction
                 if (_scrollButtonsVisible == value)
                     return;
                 _btnLeft.Visible = value;
-                _btnRigth.Visible = value;
+                _btnRight.Visible = value;
                 _scrollButtonsVisible = value;
             }
         }
@@ -159,16 +159,16 @@ namespace C1.Win.Chart.Interaction
                 if (value == Orientation.Horizontal)
                 {
                     _btnLeft.Dock = DockStyle.Left;
-                    _btnRigth.Dock = DockStyle.Right;
-                    this._btnLeft.Text = '3'.ToString();
-                    this._btnRigth.Text = '4'.ToString(); ;
+                    _btnRight.Dock = DockStyle.Right;
+                    this._btnLeft.Text = "3";
+                    this._btnRight.Text = "4";
                 }
                 else
                 {
                     _btnLeft.Dock = DockStyle.Bottom;
-                    _btnRigth.Dock = DockStyle.Top;
-                    this._btnLeft.Text = '6'.ToString();
-                    this._btnRigth.Text = '5'.ToString(); ;
+                    _btnRight.Dock = DockStyle.Top;
+                    this._btnLeft.Text = "6";
+                    this._btnRight.Text = "5";
                 }
                 this._scrollbar.Orientation = value;
 
@@ -262,19 +262,19 @@ namespace C1.Win.Chart.Interaction
             {
                 if (_smallFont == null)
                     _smallFont = new Font("Webdings", 4);
-                this._btnLeft.Font = this._btnRigth.Font = _smallFont;
+                this._btnLeft.Font = this._btnRight.Font = _smallFont;
             }
             else if (this.Height < 20 || this.Width < 20)
             {
                 if (_mediumFont == null)
                     _mediumFont = new Font("Webdings", 8);
-                this._btnLeft.Font = this._btnRigth.Font = _mediumFont;
+                this._btnLeft.Font = this._btnRight.Font = _mediumFont;
             }
             else
             {
                 if (_largeFont == null)
                     _largeFont = new Font("Webdings", 12);
-                this._btnLeft.Font = this._btnRigth.Font = _largeFont;
+                this._btnLeft.Font = this._btnRight.Font = _largeFont;
             }
             base.OnSizeChanged(e);
         }
@@ -322,17 +322,17 @@ namespace C1.Win.Chart.Interaction
                     LowerValue = _scrollbar.Minimum = min;
                     _scrollbar.Enabled = enable;
                     _btnLeft.Enabled= enable;
-                    _btnRigth.Enabled = enable;
+                    _btnRight.Enabled = enable;
                 }
                 else
                 {
                     _scrollbar.Enabled = false;
                     _btnLeft.Enabled = false;
-                    _btnRigth.Enabled = false;
+                    _btnRight.Enabled = false;
                 }
             }
             else
-                _scrollbar.Enabled = _btnLeft.Enabled = _btnRigth.Enabled = true;
+                _scrollbar.Enabled = _btnLeft.Enabled = _btnRight.Enabled = true;
 
             // Repositioning only when the plot rectangle changed avoids moving the control on
             // every redraw.
@@ -349,20 +349,20 @@ namespace C1.Win.Chart.Interaction
             {
                 // Re-enabling only when all three parts are disabled restores the axis range after
                 // a period of invalid or empty data.
-                if ((!_scrollbar.Enabled && !_btnLeft.Enabled && !_btnRigth.Enabled))
+                if ((!_scrollbar.Enabled && !_btnLeft.Enabled && !_btnRight.Enabled))
                 {
                     UpperValue = _scrollbar.Maximum = _axis.ActualMax;
                     LowerValue = _scrollbar.Minimum = _axis.ActualMin;
                     _scrollbar.Enabled = true;
                     _btnLeft.Enabled = true;
-                    _btnRigth.Enabled = true;
+                    _btnRight.Enabled = true;
                 }
             }
             else
             {
                 _scrollbar.Enabled = false;
                 _btnLeft.Enabled = false;
-                _btnRigth.Enabled = false;
+                _btnRight.Enabled = false;
             }
         }
 
@@ -404,18 +404,18 @@ namespace C1.Win.Chart.Interaction
             // The span width is kept: after the lower edge moves down by SmallChange, the upper
             // edge moves by the same actual amount, which may be less if the lower edge stopped at
             // Minimum.
-            double upperValue = this.LowerValue;
+            double lowerValue = this.LowerValue;
             this.LowerValue -= this._scrollbar.SmallChange;
-            this.UpperValue -= (upperValue - this.LowerValue);
+            this.UpperValue -= (lowerValue - this.LowerValue);
         }
 
-        private void OnBtnRigthClick(object sender, EventArgs e)
+        private void OnBtnRightClick(object sender, EventArgs e)
         {
             // Mirror of the left button: the upper edge moves first and the lower edge follows by
             // the distance actually moved.
-            double lowerValue = this.UpperValue;
+            double upperValue = this.UpperValue;
             this.UpperValue += this._scrollbar.SmallChange;
-            this.LowerValue += (this.UpperValue - lowerValue);
+            this.LowerValue += (this.UpperValue - upperValue);
         }
 #endregion ** Methods
 
