@@ -51,14 +51,14 @@ namespace C1.Win.Chart
         private string _binding = string.Empty;
         private string _bindingX = string.Empty;
         private string _dataMember = string.Empty;
-        private Rectangle _tmpRect = Rectangle.Empty;
+        private Rectangle _renderRect = Rectangle.Empty;
         private bool disableDXRender;
         private BufferedRenderEngine _dxRenderEngine;
         private GdiRenderEngine _renderEngine = new GdiRenderEngine();
         private ICustomRenderEngine _customRenderEngine;
-        private LineMarker _lm;
+        private LineMarker _lineMarker;
         private AnimationController _animation;
-        private System.Windows.Forms.Timer _myTimer;
+        private System.Windows.Forms.Timer _animationTimer;
         private ObservableCollection<PlotArea> _plotAreas = new ObservableCollection<PlotArea>();
         #endregion ** fields
 
@@ -600,7 +600,7 @@ namespace C1.Win.Chart
         [EditorBrowsable(EditorBrowsableState.Never)]
         public _Rect GetDataRange()
         {
-            DataInfo data = ((ChartRenderer)_renderBase).DataInfo;
+            DataInfo data = _renderer.DataInfo;
             // The width and height are spans: X from 2 to 10 gives a width of 8.
             return new _Rect(data.getMinX(), data.getMinY(), data.getMaxX() - data.getMinX(), data.getMaxY() - data.getMinY());
         }
@@ -618,12 +618,12 @@ namespace C1.Win.Chart
             base.DrawChart(g, pt, sz);
             // While a line marker is visible, each DrawChart call also schedules a repaint of the
             // control.
-            if (_lm != null && _lm.Visible) Invalidate();
+            if (_lineMarker != null && _lineMarker.Visible) Invalidate();
         }
 
-		internal void SetLineMarker(LineMarker lm)
+		internal void SetLineMarker(LineMarker lineMarker)
 		{
-			_lm = lm;
+			_lineMarker = lineMarker;
 		}
         #endregion ** initializing /overriden
 
@@ -727,7 +727,7 @@ namespace C1.Win.Chart
         {
             // This overload records the rectangle for GetRenderRect. The width/height overload
             // does not, so the last offset rectangle is kept.
-            _tmpRect = new Rectangle(x, y, w, h);
+            _renderRect = new Rectangle(x, y, w, h);
             _renderer.RenderChart(this, engine, x, y, w, h);
         }
 
@@ -796,7 +796,7 @@ namespace C1.Win.Chart
             
             // Adjusted ranges take precedence over any binding. Their first set supplies the item
             // names, and the method returns before BindingX is read.
-            if (select != null && select.DataSourceEx != null && ((IEnumerable<IEnumerable<C1.Chart.DoubleRange>>)select.DataSourceEx.AdjustedRanges).Any())
+            if (select != null && select.DataSourceEx != null && select.DataSourceEx.AdjustedRanges.Any())
             {
                 return select.DataSourceEx.AdjustedRanges[0].Select(p => (object)p.Name).ToList();
             }
@@ -1151,7 +1151,7 @@ namespace C1.Win.Chart
         }
         internal Rectangle GetRenderRect()
         {
-            return _tmpRect;
+            return _renderRect;
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
@@ -1406,30 +1406,30 @@ namespace C1.Win.Chart
 			HideTooltip();
             // The timer and its Tick handler are created once and reused, so the handler is never
             // attached twice.
-            if (_myTimer == null)
+            if (_animationTimer == null)
             {
-                _myTimer = new System.Windows.Forms.Timer();
-                _myTimer.Tick += new EventHandler(sa_Refresh);
+                _animationTimer = new System.Windows.Forms.Timer();
+                _animationTimer.Tick += new EventHandler(AnimationTimer_Tick);
 
             }
             // Data is prepared before the first tick, so the first frame already has a snapshot to
             // interpolate from.
             _animation.PrepareData();
             Invalidate();
-            _myTimer.Interval = AnimationOptions.Rate;
-            _myTimer.Start();
+            _animationTimer.Interval = AnimationOptions.Rate;
+            _animationTimer.Start();
         }
         private void StopAnimation()
         {
             _animation.ClearSnapshot();
         }
-        private void sa_Refresh(object source, EventArgs e)
+        private void AnimationTimer_Tick(object source, EventArgs e)
         {
             // When UpdateAnimation reports the end, the timer stops and the snapshot is cleared.
             // Invalidate still runs so the final frame is painted.
             if (!_animation.UpdateAnimation())
             {
-                _myTimer.Stop();
+                _animationTimer.Stop();
                 StopAnimation();
             }
             Invalidate();
@@ -1494,8 +1494,7 @@ namespace C1.Win.Chart
 
 			// A chart type set on the series overrides the chart's ChartType.
 			var ct = hti.Series == null || !hti.Series.ChartType.HasValue ? ChartType : hti.Series.ChartType.Value;
-			var value = _renderer.GetContent(hti, Binding, template, ct);
-			return value;
+			return _renderer.GetContent(hti, Binding, template, ct);
 		}
 
         bool IChartAnimationHost.IsAnimationRunning
