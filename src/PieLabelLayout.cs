@@ -42,7 +42,7 @@ internal class PieLabelLayout
         var autoLabels = new List<LabelItem>();
         for (int i = 0; i < len; i++)
         {
-            PiePointInfo r = (PiePointInfo)hitTest[i];
+            PiePointInfo r = hitTest[i];
             if (r == null || r.Tag == null || !(r.Tag is int) || r.Radius <= 0)
             {
                 continue;
@@ -56,16 +56,16 @@ internal class PieLabelLayout
 
             if (position == PieLabelPosition.Center)
             {
-                var holeBoundRect = r as DonutPointInfo;
+                var donut = r as DonutPointInfo;
                 // Moves the anchor to the middle of the ring, halfway between the hole edge (0 for
                 // a plain pie) and the outer radius. For example, Radius 100 and HoleRadius 40
                 // give 100 * 0.5 * 1.4 = 70.
-                radius *= 0.5 * (1 + (holeBoundRect == null ? 0: holeBoundRect.HoleRadius) / r.Radius);
+                radius *= 0.5 * (1 + (donut == null ? 0: donut.HoleRadius) / r.Radius);
             }
             else if (position == PieLabelPosition.Radial)
             {
-                var holeBoundRect = r as DonutPointInfo;
-                radius *= 0.5 * (1 + (holeBoundRect == null ? 0 : holeBoundRect.HoleRadius) / r.Radius);
+                var donut = r as DonutPointInfo;
+                radius *= 0.5 * (1 + (donut == null ? 0 : donut.HoleRadius) / r.Radius);
                 angle = MathUtils.ClampAngle(angle);
                 space = -angle;
                 // Labels on the left half get a further 180 degrees so that text is not drawn
@@ -77,8 +77,8 @@ internal class PieLabelLayout
             }
             else if (position == PieLabelPosition.Circular)
             {
-                var holeBoundRect = r as DonutPointInfo;
-                radius *= 0.5 * (1 + (holeBoundRect == null ? 0 : holeBoundRect.HoleRadius) / r.Radius);
+                var donut = r as DonutPointInfo;
+                radius *= 0.5 * (1 + (donut == null ? 0 : donut.HoleRadius) / r.Radius);
                 angle = MathUtils.ClampAngle(angle);
                 space = angle;
             }
@@ -146,26 +146,26 @@ internal class PieLabelLayout
                             location = MeasureString(re, pos, angle, content, position);
                         }
 
-                        // 1. add to auto labels
+                        // add to auto labels
                         if (position == PieLabelPosition.Auto)
                         {
-                            var size = ((IRenderEngine)re).MeasureString(content);
+                            var size = re.MeasureString(content);
                             autoLabels.Add(new LabelItem
                             {
                                 Center = pos,
                                 Symbol = new _Point(r.Center.X + radius * Math.Cos(angle), r.Center.Y + radius * Math.Sin(angle)),
-                                Label = new _Rect?(new _Rect(
+                                Label = new _Rect(
                                 pos.X - size.Width * 0.5, pos.Y - size.Height * 0.5,
-                                size.Width, size.Height)),
+                                size.Width, size.Height),
                                 Text = content,
                                 Sector = r
                             });
                         }
                         else
                         {
-                            // 2. connecting line and text
+                            // connecting line and text
 
-                            //2.1 render
+                            // render
                             if (connectingLine)
                             {
                                 _Point cpt = new _Point(r.Center.X + radius * Math.Cos(angle), r.Center.Y + radius * Math.Sin(angle));
@@ -180,7 +180,7 @@ internal class PieLabelLayout
                                 RenderUtils.RenderRotatedText(re, content, location, xAlign, yAlign, location, space, labelStyle, borderStyle);
                             }
 
-                            // 2.2 notify
+                            // notify
                             _pieChart.OnLabelRendered(re, content, r.Center.X, r.Center.Y, i, r.Radius, r0 == null ? 0 : r0.HoleRadius, r.StartAngle, r.Sweep);
                         }
                     }
@@ -188,15 +188,15 @@ internal class PieLabelLayout
             }
         }
 
-        // 4. using radial method to position the labels
+        // using radial method to position the labels
         if (position == PieLabelPosition.Auto)
         {
             LayoutAuto(re, autoLabels);
 
-            // 3. handle overlappling
+            // handle overlapping
             HandleOverlapping(re, autoLabels, _layout._connectedArea, LabelOverlappingOptions.OverlapDataPoints);
 
-            // 5. connecting lines and text
+            // connecting lines and text
             var centers = _layout._center;
             for (int i = 0; i < autoLabels.Count; i++)
             {
@@ -205,7 +205,7 @@ internal class PieLabelLayout
                     continue;
                 var rect = item.Label.Value;
                 var center = item.Label.Value.Center;
-                //3.1 draw connecting line
+                // draw connecting line
                 if (connectingLine)
                 {
                     // In order not to make too long line, we need to calculate the offset position instead of label center
@@ -258,8 +258,8 @@ internal class PieLabelLayout
                     continue;
                 PiePointInfo sector0 = (PiePointInfo)items[0].Sector;
                 double rmax = sector0.Radius + 30;
-                var rlayout = new LabelGroupArranger(sector0.Radius);
-                rlayout.LayoutObjects(re, items, new _Rect(sector0.Center.X - rmax, sector0.Center.Y - rmax, 2 * rmax, 2 * rmax), maxTries);
+                var groupArranger = new LabelGroupArranger(sector0.Radius);
+                groupArranger.LayoutObjects(re, items, new _Rect(sector0.Center.X - rmax, sector0.Center.Y - rmax, 2 * rmax, 2 * rmax), maxTries);
                 infos.AddRange(items);
             }
 
@@ -270,8 +270,8 @@ internal class PieLabelLayout
         var sorted = infos.OrderByDescending(x => Math.Abs(((PiePointInfo)x.Sector).Sweep)).ToList();
         infos.Clear();
         infos.AddRange(sorted);
-        var rayout = new LabelGroupArranger(_layout._outerRadius);
-        rayout.LayoutObjects(re, infos, _layout._layoutArea, maxTries);
+        var arranger = new LabelGroupArranger(_layout._outerRadius);
+        arranger.LayoutObjects(re, infos, _layout._layoutArea, maxTries);
     }
 
     _Point MeasureString(IRenderEngine re, _Point pos, double angle, string content, PieLabelPosition position)
@@ -297,7 +297,7 @@ internal class PieLabelLayout
 
     string HandleOverlappingRadial(IRenderEngine2 re, string content, PieLabelOverlapping overlapping, PiePointInfo r)
     {
-        _Size size = ((IRenderEngine)re).MeasureString(content);
+        _Size size = re.MeasureString(content);
         // For a radial label the room is the ring thickness. That is the full radius for a pie and
         // Radius minus HoleRadius for a donut.
         double radiusMax = r.Radius;
@@ -321,8 +321,8 @@ internal class PieLabelLayout
 
     string HandleOverlappingCircular(IRenderEngine2 re, string content, PieLabelOverlapping overlapping, PiePointInfo r)
     {
-        _Size size = ((IRenderEngine)re).MeasureString(content);
-        double radiusMax = 0.5 * r.Radius; ;
+        _Size size = re.MeasureString(content);
+        double radiusMax = 0.5 * r.Radius;
         if (r is DonutPointInfo)
         {
             radiusMax = 0.5 * (r.Radius + ((DonutPointInfo)r).HoleRadius);
@@ -348,7 +348,7 @@ internal class PieLabelLayout
 
     string HandleOverlappingInside(IRenderEngine2 re, string content, PieLabelOverlapping overlapping, _Point pos, PiePointInfo sector, int yAlign/*Will always be 1 for inside labels*/)
     {
-        _Size size = ((IRenderEngine)re).MeasureString(content);
+        _Size size = re.MeasureString(content);
 
         // Find the line segments of the outer arc that intersect the "label area" rectangle.
         List<double> x = new List<double>();
@@ -481,7 +481,7 @@ internal class PieLabelLayout
         var style = ((IStyleProvider)dataLabel).GetStyle(null);
         re.SetFont(style.Font);
 
-        double maxWidth = 0;
+        double maxHeight = 0;
         for (int i = 0; i < values.Length; i++)
         {
             // Zero and NaN values get no sector, so their labels take no space.
@@ -499,13 +499,12 @@ internal class PieLabelLayout
                 continue;
             }
 
-            _Size size = ((IRenderEngine)re).MeasureString(txt);
-            maxWidth = Math.Max(maxWidth, size.Height);
+            _Size size = re.MeasureString(txt);
+            maxHeight = Math.Max(maxHeight, size.Height);
         }
 
-        // Despite its name, maxWidth holds the tallest label height, and five times it is reserved
-        // as spacing.
-        return maxWidth * 5;
+        // Five times the tallest label height is reserved as spacing.
+        return maxHeight * 5;
     }
 
     private void HandleOverlapping(IRenderEngine re, List<LabelItem> infos, _Rect area, LabelOverlappingOptions overlappings)
@@ -585,7 +584,7 @@ internal class PieLabelLayout
         {
             // Reports hidden labels as a share of all labels. With no labels, n is 0 and the share
             // is NaN.
-            nm.SetMetric("NHiddenLabels", (double)nHiddenLabels / (double)n);
+            nm.SetMetric("NHiddenLabels", (double)nHiddenLabels / n);
         }
     }
 }
