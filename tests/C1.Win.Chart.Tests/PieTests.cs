@@ -74,6 +74,10 @@ public class PieTests
             Assert.Equal(Charts.Blue, Pixel(bmp, At(pie, -65, 0.8, 1, 2)));
             Assert.Equal(Charts.Orange, Pixel(bmp, At(pie, -20, 0.8, 1, 2)));
         }
+        // Two pies with outside labels leave no room for a pie at this size: nothing is drawn for it.
+        pie.DataLabel.Position = PieLabelPosition.Outside;
+        pie.DataLabel.Content = "{name}: {value}";
+        Charts.Draw(pie, 300, 200).Dispose();
     }
 
     [Fact]

@@ -77,9 +77,11 @@ namespace C1.Win.Chart
                 _grfx.DrawString(s, _font, brush, (float)x, (float)y);
         }
 
-        /// <summary>Fills and outlines a pie or donut sector; angles in degrees, clockwise.</summary>
+        /// <summary>Fills and outlines a pie or donut sector; angles in degrees, clockwise; nothing for a radius of 0.</summary>
         public void DrawPie(double cx, double cy, double radius, double innerRadius, double startAngle, double sweep)
         {
+            if (radius <= 0)
+                return;
             using (var path = new GraphicsPath())
             {
                 path.AddArc((float)(cx - radius), (float)(cy - radius), (float)(2 * radius), (float)(2 * radius), (float)startAngle, (float)sweep);
